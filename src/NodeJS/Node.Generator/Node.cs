@@ -1,0 +1,161 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.ServiceProcess;
+
+namespace InstallInfoGenerator
+{
+    /// <summary>
+    /// Node
+    /// </summary>
+    class Node
+    {
+        /// <summary>
+        /// isNodeJsInstalled
+        /// </summary>
+        public string isNodeJs8orHigherInstalled = string.Empty;
+
+        /// <summary>
+        /// NodeJsInstalled
+        /// </summary>
+        public void NodeJsInstalled()
+        {
+            GetNodeJsInstalledVersion();
+            XMLParse();
+        }
+
+        /// <summary>
+        /// GetNodeJsInstalledVersion
+        /// </summary>
+        public void GetNodeJsInstalledVersion()
+        {
+            try
+            {
+                #region Check for x86 NodeJs
+                Microsoft.Win32.RegistryKey key, sk1;
+                string NodeDisplayName = string.Empty, NodeDisplayVersion = string.Empty;
+                string subkey1 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
+                key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subkey1);
+                bool isNodeInstalled = false;
+                if (key != null)
+                {
+                    foreach (string skName in key.GetSubKeyNames())
+                    {
+                        sk1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subkey1 + "\\" + skName);
+                        if (sk1 != null)
+                        {
+                            NodeDisplayName = (string)sk1.GetValue("DisplayName");
+                            NodeDisplayVersion = (string)sk1.GetValue("DisplayVersion");
+                            if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
+                            {
+                                string[] nodeVersions = NodeDisplayVersion.Split('.');
+                                if (NodeDisplayName.ToLower().Contains("node.js"))
+                                {
+                                    isNodeJs8orHigherInstalled = NodeDisplayVersion;
+                                    isNodeInstalled = true;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+                #endregion
+                #region Check for x64 NodeJs
+                if (!isNodeInstalled)
+                {
+                    subkey1 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+                    var key64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+                    key = key64.OpenSubKey(subkey1);
+                    if (key != null)
+                    {
+                        foreach (string skName in key.GetSubKeyNames())
+                        {
+                            sk1 = key64.OpenSubKey(subkey1 + "\\" + skName);
+                            if (sk1 != null)
+                            {
+                                NodeDisplayName = (string)sk1.GetValue("DisplayName");
+                                NodeDisplayVersion = (string)sk1.GetValue("DisplayVersion");
+                                if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
+                                {
+                                    string[] nodeVersions = NodeDisplayVersion.Split('.');
+                                    if (NodeDisplayName.ToLower().Contains("node.js"))
+                                    {
+                                        isNodeJs8orHigherInstalled = NodeDisplayVersion;
+                                        isNodeInstalled = true;
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                #endregion
+                #region By Command Prompt
+                if (string.IsNullOrEmpty(isNodeJs8orHigherInstalled))
+                {
+                    string output = GetNodeJsDetailsUsingCommandPrompt();
+                    if (!string.IsNullOrEmpty(output))
+                    {
+                        string[] nodeVersions = output.Replace("v", "").Trim().Split('.');
+                        if (nodeVersions.Length > 0)
+                        {
+                            isNodeJs8orHigherInstalled = output;
+                        }
+                    }
+                }
+                #endregion
+            }
+            catch (Exception ex)
+            {
+                if (System.IO.File.Exists("InstallInfo.log"))
+                {
+                    System.IO.File.AppendAllText("InstallInfo.log", "\r\n\r\nDate Time : " + DateTime.Now.ToString() + "\r\n\r\nError Details : " + ex.Message.ToString() + "\r\n\r\n" + new string('*', 65));
+                }
+                else
+                {
+
+
+                    System.IO.File.WriteAllText("InstallInfo.log", "Date Time : " + DateTime.Now.ToString() + "\r\n\r\nError Details : " + ex.Message.ToString() + "\r\n\r\n" + new string('*', 65));
+                }
+            }
+        }
+        private static string GetNodeJsDetailsUsingCommandPrompt()
+        {
+            string processOutput = string.Empty;
+            try
+            {
+                Process p = new Process();
+                p.StartInfo.FileName = "node";
+                p.StartInfo.Arguments = "--version";
+                p.StartInfo.UseShellExecute = false;
+                p.StartInfo.CreateNoWindow = true;
+                p.StartInfo.RedirectStandardOutput = true;
+                p.Start();
+                processOutput = p.StandardOutput.ReadToEnd();
+            }
+            catch (Exception ex)
+            {
+                if (System.IO.File.Exists("InstallInfo.log"))
+                {
+                    System.IO.File.AppendAllText("InstallInfo.log", "\r\n\r\nDate Time : " + DateTime.Now.ToString() + "\r\n\r\nError Details : " + ex.Message.ToString() + "\r\n\r\n" + new string('*', 65));
+                }
+                else
+                {
+
+
+                    System.IO.File.WriteAllText("InstallInfo.log", "Date Time : " + DateTime.Now.ToString() + "\r\n\r\nError Details : " + ex.Message.ToString() + "\r\n\r\n" + new string('*', 65));
+                }
+            }
+            return processOutput;
+        }
+        /// <summary>
+        /// XMLParse
+        /// </summary>
+        public void XMLParse()
+        {
+            string category = "NodeJs";
+            new XMLParser().XMLParses(category, "", isNodeJs8orHigherInstalled);
+        }
+    }
+}
