@@ -87,8 +87,9 @@ namespace InstallInfoGenerator.Tests
             string file = Path.Combine(folder, "InstallInfo.xml");
             if (!File.Exists(file))
                 return null;
+            // Read as text: XmlDocument.Load takes a path as a URI, where a backslash is a separator
             XmlDocument doc = new XmlDocument();
-            doc.Load(file);
+            doc.LoadXml(File.ReadAllText(file));
             return doc;
         }
 
