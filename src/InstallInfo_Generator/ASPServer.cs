@@ -28,6 +28,7 @@ namespace InstallInfoGenerator
                 {
                     isASPNET45enabled = value.ToString();
                 }
+                key.Close();
             }
         }
 

@@ -24,7 +24,7 @@ namespace InstallInfoGenerator
                 if ((args.Length < 1) || (args.Length > 2))
                 {
                     Console.WriteLine("Please Pass the Correct number of arguments");
-                    return 0;
+                    return 1;
                 }
                 currentPlatform = args[0];
                 //Read the current installed .NET Framework from the InstallInfo.xml                

@@ -33,7 +33,7 @@ namespace InstallInfoGenerator
                     {
                         var instance = (ISetupInstance2)instances[0];
                         //Only the complete instances
-                        if ((instance.GetState() & InstanceState.Local) == InstanceState.Local)
+                        if ((instance.GetState() & InstanceState.Complete) == InstanceState.Complete)
                         {
                             foreach (ISetupPackageReference package in instance.GetPackages())
                             {

@@ -88,7 +88,7 @@ namespace InstallInfoGenerator
                     {
                         if (valuename.Equals("CurrentVersion"))
                         {
-                            jdkinstalledVersion = "1.7";
+                            jdkinstalledVersion = key.GetValue("CurrentVersion") as string;
                             RegistryKey subkey1 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                             subkey1 = subkey1.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion + "");
                             if (subkey1 == null)
@@ -113,6 +113,10 @@ namespace InstallInfoGenerator
                                 if (subkey != null)
                                 {
                                     isJDKInstalledPath = subkey.GetValue("JavaHome") as string;
+                                }
+                                else
+                                {
+                                    jdkinstalledVersion = null;
                                 }
                             }
                         }
@@ -169,6 +173,8 @@ namespace InstallInfoGenerator
                             string[] src = Directory.GetDirectories(acb, "*sdk*", SearchOption.TopDirectoryOnly);
                             foreach (string path1 in src)
                             {
+                                if (!Directory.Exists(path1 + "\\platforms"))
+                                    continue;
                                 string[] isSDKPlatformsInstalled = Directory.GetDirectories(path1 + "\\platforms", "*", SearchOption.TopDirectoryOnly);
                                 foreach (String src1 in isSDKPlatformsInstalled)
                                 {

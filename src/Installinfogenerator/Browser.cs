@@ -61,6 +61,7 @@ namespace InstallInfoGenerator
                             }
                         }
                     }
+                    key.Close();
                 }
             }
             catch (Exception e)
@@ -92,6 +93,7 @@ namespace InstallInfoGenerator
                     {
                         isChromeinstalledVersion = Version;
                     }
+                    key.Close();
                 }
             }
             catch (Exception e)
@@ -123,6 +125,7 @@ namespace InstallInfoGenerator
                     {
                         isFirefoxinstalledVersion = Version;
                     }
+                    key.Close();
                 }
             }
             catch (Exception e)
@@ -162,6 +165,7 @@ namespace InstallInfoGenerator
                             }
                         }
                     }
+                    key.Close();
                 }
             }
             catch (Exception e)
@@ -194,6 +198,7 @@ namespace InstallInfoGenerator
                     {
                         isSafariinstalledVersion = Version;
                     }
+                    key.Close();
                 }
             }
             catch (Exception e)

@@ -45,6 +45,7 @@ namespace InstallInfoGenerator
                             File.Copy("InstallInfo.xml", newValue.FullName + "\\" + "InstallInfo.xml", true);
                         }
                     }
+                    key.Close();
                 }
             }
             catch (Exception e)

@@ -13,7 +13,11 @@ namespace Microsoft.VisualStudio.Setup.Configuration
     public enum InstanceState : uint
     {
         None = 0,
-        Local = 1
+        Local = 1,
+        Registered = 2,
+        NoRebootRequired = 4,
+        NoErrors = 8,
+        Complete = uint.MaxValue
     }
 
     public interface ISetupConfiguration
@@ -114,9 +118,10 @@ namespace Microsoft.VisualStudio.Setup.Configuration
         public string GetDisplayName(int lcid) { return element.GetAttribute("DisplayName"); }
         public string GetInstallationVersion() { return element.GetAttribute("InstallationVersion"); }
 
+        // An instance that isn't complete is on the machine, but needs a reboot or has errors
         public InstanceState GetState()
         {
-            return element.GetAttribute("Complete").Equals("true", StringComparison.OrdinalIgnoreCase) ? InstanceState.Local : InstanceState.None;
+            return element.GetAttribute("Complete").Equals("true", StringComparison.OrdinalIgnoreCase) ? InstanceState.Complete : InstanceState.Local | InstanceState.Registered;
         }
 
         public ISetupPackageReference[] GetPackages()

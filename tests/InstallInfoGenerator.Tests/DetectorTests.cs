@@ -33,6 +33,18 @@ namespace InstallInfoGenerator.Tests
             Assert.Equal("1", xml.Text("Framework35/ServicePack"));
             Assert.Equal("4.8.04084", xml.Text("Framework40/Version"));
             Assert.Equal(tools + "Msbuild.exe", xml.Text("Framework40/MSBuild"));
+
+            // Without the .NET 4 Client registration, the public assemblies of VS 2010 are still found
+            machine = new Machine();
+            Directory.Delete(Path.Combine(machine.Environment["MONO_REGISTRY_PATH"], "LocalMachine", "software", "microsoft", "net framework setup"), true);
+            string ide = Path.Combine(machine.Root, "IDE") + "/";
+            machine.Set(@"SOFTWARE\Microsoft\VisualStudio\10.0", "InstallDir", ide);
+            Directory.CreateDirectory(ide + @"\PublicAssemblies");
+
+            xml = machine.Run("WPF");
+
+            Assert.Equal(0, machine.ExitCode);
+            Assert.Equal(ide + "PublicAssemblies", xml.Text("Framework40/PublicAssmeblies"));
         }
 
         [Fact]
@@ -112,6 +124,9 @@ namespace InstallInfoGenerator.Tests
             string netfx = Path.Combine(machine.Root, "NETFX 4.7.2") + "/";
             machine.Set(SDKs + @"NETFXSDK\4.7.2", "InstallationFolder", netfx);
             machine.CreateFile(netfx + @"\bin\\NETFX 4.7.2 Tools\\gacutil.exe");
+            // 4.7.1 beside it doesn't take the place of 4.7.2
+            machine.Set(SDKs + @"NETFXSDK\4.7.1", "InstallationFolder", netfx);
+            machine.CreateFile(netfx + @"\bin\\NETFX 4.7.1 Tools\\gacutil.exe");
             machine.Set(Uninstall32 + "{5A66E598-37BD-4C8A-A7CB-A71C32ABCD78}", "DisplayName", "Microsoft .NET Core SDK 3.1.426 (x64)");
             machine.Set(Uninstall32 + "{5A66E598-37BD-4C8A-A7CB-A71C32ABCD78}", "DisplayVersion", "3.1.426");
 
@@ -171,7 +186,7 @@ namespace InstallInfoGenerator.Tests
 
             Assert.Equal("18.17.1", machine.Run("WPF").Text("NodeJs"));
 
-            Assert.Equal(Command("node", "--version").Trim(), new Machine().Run("WPF").Text("NodeJs"));
+            Assert.Equal(Command("node", "--version").Trim().TrimStart('v'), new Machine().Run("WPF").Text("NodeJs"));
         }
 
         [Fact]
@@ -204,10 +219,13 @@ namespace InstallInfoGenerator.Tests
         }
 
         [Fact]
-        public void AMissingValueIsLoggedAndTheOthersStillRun()
+        public void AnErrorIsLoggedAndTheOthersStillRun()
         {
             Machine machine = new Machine();
+            // The InstallInfo.xml of the last run is cut short
+            File.WriteAllText(Path.Combine(machine.Folder, "InstallInfo.xml"), "<InstallInfo><CurrentTargetFrameworkVersion>4.6");
             machine.Set(@"SOFTWARE\Microsoft\Microsoft SQL Server\140", "VerSpecificRootDir", @"C:\Program Files\Microsoft SQL Server\140\");
+            // A Compact Edition key without its folder is no error
             machine.Set(@"SOFTWARE\Microsoft\Microsoft SQL Server Compact Edition\v4.0", "Version", "4.0.8876.1");
             machine.Set(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion", "ProductName", "Windows 10 Pro");
 

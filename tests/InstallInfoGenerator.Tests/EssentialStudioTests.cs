@@ -58,6 +58,22 @@ namespace InstallInfoGenerator.Tests
         }
 
         [Fact]
+        public void AVersionTheTemplateListsIsFilledInPlace()
+        {
+            Machine machine = new Machine();
+            string template = Path.Combine(machine.Folder, "InstallInfoTemplate.xml");
+            File.WriteAllText(template, File.ReadAllText(template).Replace("<EssentialStudios />", "<EssentialStudios>"
+                + "<EssentialStudio Version='18.1.0.42'><Keys /><SamplePath /></EssentialStudio>"
+                + "<EssentialStudio Version='17.4.0.39'><Keys /><SamplePath /></EssentialStudio></EssentialStudios>"));
+            machine.Set(Suite + @"InstalledVersions\18.1.0.42", "WPF", @"C:\Syncfusion\18.1.0.42\WPF\");
+
+            var xml = machine.Run("WPF");
+
+            Assert.Equal(1, xml.SelectNodes("//EssentialStudio[@Version='18.1.0.42']").Count);
+            Assert.Equal(@"C:\Syncfusion\18.1.0.42\WPF\", Studio(xml, "18.1.0.42", "InstalledPath"));
+        }
+
+        [Fact]
         public void StartsTheGeneratorsOfTheOtherPlatforms()
         {
             Machine machine = new Machine();
@@ -121,8 +137,8 @@ namespace InstallInfoGenerator.Tests
         {
             Machine machine = new Machine();
             machine.Set(@"SOFTWARE\Android Studio", "Path", @"C:\Program Files\Android\Android Studio");
-            machine.Set(@"SOFTWARE\JavaSoft\Java Development Kit", "CurrentVersion", "1.8");
-            machine.Set(@"SOFTWARE\JavaSoft\Java Development Kit\1.8", "JavaHome", @"C:\Program Files\Java\jdk1.8.0_202");
+            machine.Set(@"SOFTWARE\JavaSoft\Java Development Kit", "CurrentVersion", "17");
+            machine.Set(@"SOFTWARE\JavaSoft\Java Development Kit\17", "JavaHome", @"C:\Program Files\Java\jdk-17");
             string sdk = Path.Combine(machine.Root, "android-sdk");
             machine.Set(@"SOFTWARE\WOW6432Node\Android SDK Tools", "Path", sdk);
             Directory.CreateDirectory(Path.Combine(sdk + @"\platforms", "android-29"));
@@ -132,7 +148,19 @@ namespace InstallInfoGenerator.Tests
 
             Assert.Equal("android-29,android-33", Sorted(xml.Text("Android/AndroidSDK")));
             Assert.Equal(@"C:\Program Files\Android\Android Studio", xml.Text("AndroidStudio/AndroidStudio"));
-            Assert.Equal(@"C:\Program Files\Java\jdk1.8.0_202", xml.Text("AndroidStudio/JDK"));
+            Assert.Equal(@"C:\Program Files\Java\jdk-17", xml.Text("AndroidStudio/JDK"));
+
+            // Without the registry, the sdk folders under Android, passing one without platforms
+            machine = new Machine();
+            machine.Environment["ProgramW6432"] = machine.Root;
+            Directory.CreateDirectory(Path.Combine(machine.Root, "Android", "old-sdk"));
+            Directory.CreateDirectory(Path.Combine(machine.Root, "Android", "sdk"));
+            Directory.CreateDirectory(Path.Combine(machine.Root, "Android", @"sdk\platforms", "android-30"));
+
+            xml = machine.Run("Xamarin");
+
+            Assert.Equal(0, machine.ExitCode);
+            Assert.Equal("android-30", xml.Text("Android/AndroidSDK"));
         }
 
         [Fact]

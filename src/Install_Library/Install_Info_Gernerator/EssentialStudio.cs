@@ -176,6 +176,7 @@ namespace InstallInfoGenerator
                             if (isRunAnotherPlatformInstallInfoGenerator && !isLesserthanSixteenVolumeTwo)
                                 CallotherPlatformsInstallInfo(platformName, installedPlatform);
                         }
+                        versionKey.Close();
                     }
                 }
             }
@@ -207,6 +208,7 @@ namespace InstallInfoGenerator
                             issampleLocation = path;
 
                         XMLParseSample(version, "SamplePath", issampleLocation);
+                        versionKey.Close();
                     }
                     catch
                     {
@@ -247,6 +249,12 @@ namespace InstallInfoGenerator
                         nodeReader.Read();
                         verionsInstalled = nodeReader.GetAttribute("Version");
                         nodeReader.Close();
+                        //The entry of this version takes the path
+                        if (verionsInstalled == version)
+                        {
+                            siblingNode = xn1;
+                            break;
+                        }
                     }
                 }
                 if (verionsInstalled != version)
@@ -398,6 +406,7 @@ namespace InstallInfoGenerator
 
                     Environment.CurrentDirectory = Path.GetDirectoryName(process.StartInfo.FileName);
                     process.Start();
+                    process.Dispose();
                 }
             }
             catch (Exception ex)

@@ -57,7 +57,7 @@ namespace InstallInfoGenerator
                 if (key != null)
                 {
                     version = (string)key.GetValue("Version");
-                    isFramework20ServicePackVersion = key.GetValue("SP").ToString();
+                    isFramework20ServicePackVersion = key.GetValue("SP")?.ToString();
                     if (version == null && isFramework20ServicePackVersion != null)
                     {
                         version = "v2.0.50727";
@@ -124,7 +124,7 @@ namespace InstallInfoGenerator
                 if (key != null)
                 {
                     version = (string)key.GetValue("Version");
-                    isFramework35ServicePackVersion = key.GetValue("SP").ToString();
+                    isFramework35ServicePackVersion = key.GetValue("SP")?.ToString();
                     framework35installedVersion = version;
                 }
 
@@ -214,11 +214,11 @@ namespace InstallInfoGenerator
                     }
                 }
                 //Below is the dotnet 4.5 installation version in machine. If 4.5 version exists then we need to get the visual studio path based on the 4.5 version.
-                if (framework40installedVersion.StartsWith("4.5") && visualStudioRegistryValue.Equals("12.0"))
+                if (framework40installedVersion != null && framework40installedVersion.StartsWith("4.5") && visualStudioRegistryValue.Equals("12.0"))
                 {
                     visualStudioRegistryValue = "12.0";
                 }
-                else if (framework40installedVersion.StartsWith("4.5"))
+                else if (framework40installedVersion != null && framework40installedVersion.StartsWith("4.5"))
                 {
                     visualStudioRegistryValue = "11.0";
                 }

@@ -194,6 +194,7 @@ namespace InstallInfoGenerator
             if (key != null)
             {
                 string[] v5 = key.GetSubKeyNames();
+                path = null;
                 foreach (string eachItem in v5)
                 {
                     key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\ASP.NET Web Stack 5\" + eachItem);

@@ -101,6 +101,7 @@ namespace InstallInfoGenerator
                                 p.Start();
                                 string output = p.StandardOutput.ReadToEnd();
                                 p.WaitForExit();
+                                p.Dispose();
                                 PortNo = System.Text.RegularExpressions.Regex.Replace(output, "[^0-9]+", string.Empty);
                             }
                             try
@@ -118,6 +119,7 @@ namespace InstallInfoGenerator
                         }
                     }
                 }
+                key.Close();
             }
         }//end of IISInfo
 

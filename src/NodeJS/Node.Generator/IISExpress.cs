@@ -45,7 +45,9 @@ namespace InstallInfoGenerator
                             isiisexp100installed = path;
                         }
                     }
+                    temppath.Close();
                 }
+                key.Close();
             }
         }//end of IISExpressInfo
 

@@ -100,7 +100,7 @@ namespace InstallInfoGenerator
                         string[] nodeVersions = output.Replace("v", "").Trim().Split('.');
                         if (nodeVersions.Length > 0)
                         {
-                            isNodeJs8orHigherInstalled = output;
+                            isNodeJs8orHigherInstalled = output.Replace("v", "").Trim();
                         }
                     }
                 }
@@ -133,6 +133,8 @@ namespace InstallInfoGenerator
                 p.StartInfo.RedirectStandardOutput = true;
                 p.Start();
                 processOutput = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                p.Dispose();
             }
             catch (Exception ex)
             {

@@ -46,6 +46,7 @@ namespace InstallInfoGenerator
             {
                 ProductName = (string)sk.GetValue("ProductName");
                 releaseId = (string)sk.GetValue("ReleaseId");
+                sk.Close();
             }
             if (!string.IsNullOrEmpty(ProductName) && ProductName.ToLower().Contains("windows server 2016"))
             {
@@ -115,9 +116,10 @@ namespace InstallInfoGenerator
                             }
                             else
                             {
-                                if (vs.Minor == 1 && vs.Build.ToString().Equals("7600"))
+                                //Windows 7 and Windows Server 2008 R2 share their build numbers: the product name tells them apart
+                                if (vs.Minor == 1 && !string.IsNullOrEmpty(ProductName) && ProductName.ToLower().Contains("server"))
                                     operatingSystem = "Windows Server 2008 R2";
-                                else if (vs.Minor == 1 && vs.Build.ToString().Equals("7601"))
+                                else if (vs.Minor == 1)
                                     operatingSystem = "Windows 7";
                                 else if (vs.Minor == 2 && (vs.Build.ToString().Equals("8400") || vs.Build.ToString().Equals("9200")))
                                     operatingSystem = "Windows 8";

@@ -21,6 +21,7 @@ namespace InstallInfoGenerator
             {
                 Path = (string)key.GetValue("RuntimeInstallPath");
                 isHttpActivation = Path;
+                key.Close();
             }
         }
         public void XMLParse()

@@ -538,7 +538,7 @@ namespace InstallInfoGenerator
                             packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
                             packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
 
-                            string[] PackageVersionParts = packageVersion.Split('.');
+                            string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
                             {
                                 if (packageName.ToLower().Contains("update") && Convert.ToInt32(part) >= 40629)
@@ -587,7 +587,7 @@ namespace InstallInfoGenerator
                             packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
                             packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
 
-                            string[] PackageVersionParts = packageVersion.Split('.');
+                            string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
                             {
                                 if (packageName.ToLower().Contains("update") && Convert.ToInt32(part) >= 61030)
@@ -631,7 +631,7 @@ namespace InstallInfoGenerator
                             packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
                             packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
 
-                            string[] PackageVersionParts = packageVersion.Split('.');
+                            string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
                             {
                                 if (packageName.ToLower().Contains("update") && Convert.ToInt32(part) >= 24720)
@@ -660,7 +660,7 @@ namespace InstallInfoGenerator
                             packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
                             packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
 
-                            string[] PackageVersionParts = packageVersion.Split('.');
+                            string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
                             {
                                 if (packageName.ToLower().Contains("update") && Convert.ToInt32(part) >= 25420)
@@ -704,7 +704,7 @@ namespace InstallInfoGenerator
                         var id = (ISetupInstance2)instances[0];
 
                         var state = id.GetState();
-                        var isComplete = ((state & InstanceState.Local) == InstanceState.Local);
+                        var isComplete = ((state & InstanceState.Complete) == InstanceState.Complete);
 
                         if (isComplete)
                         {

@@ -49,6 +49,7 @@ namespace InstallInfoGenerator
                         
                     }
                 }
+                key.Close();
             }
 
         }

@@ -167,7 +167,7 @@ namespace InstallInfoGenerator
                 key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server Compact Edition\\v4.0");
                 if (key != null)
                 {
-                    Path = key.GetValue("InstallDir").ToString();
+                    Path = key.GetValue("InstallDir") as String;
                     if (!string.IsNullOrEmpty(Path))
                     {
                         isSQL40CEinsatlledpath = Path;
@@ -199,7 +199,7 @@ namespace InstallInfoGenerator
                 key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server Compact Edition\\v3.5");
                 if (key != null)
                 {
-                    Path = key.GetValue("InstallDir").ToString();
+                    Path = key.GetValue("InstallDir") as String;
                     if (!string.IsNullOrEmpty(Path))
                     {
                         isSQL35CEinsatlledpath = Path;
@@ -231,7 +231,7 @@ namespace InstallInfoGenerator
                 key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server Compact Edition\\v3.1");
                 if (key != null)
                 {
-                    Path = key.GetValue("InstallDir").ToString();
+                    Path = key.GetValue("InstallDir") as String;
                     if (!string.IsNullOrEmpty(Path))
                     {
                         isSQL31CEinsatlledpath = Path;

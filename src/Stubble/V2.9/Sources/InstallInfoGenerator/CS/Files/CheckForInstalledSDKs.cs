@@ -60,10 +60,11 @@ namespace InstallInfoGenerator
             DotNETSDK35();
             DotNETSDK20();
 
-            SDK472GACUtilForVS2022();
+            //4.7.1 first: the 4.7.2 tools, where found, take its place
             SDK471GACUtilForVS2022();
-            SDK472GACUtil();
+            SDK472GACUtilForVS2022();
             SDK471GACUtil();
+            SDK472GACUtil();
             SDK462GACUtil();
             SDK46GACUtil();
             SDK451GACUtil();
@@ -366,7 +367,7 @@ namespace InstallInfoGenerator
             if (key != null)
             {
                 Path = (string)key.GetValue("InstallationFolder");
-                if (!String.IsNullOrEmpty(Path) && File.Exists(String.Format(@"{0}\bin\gacutil.exe", Path)))//.NET 4.0 GAC
+                if (!String.IsNullOrEmpty(Path) && File.Exists(String.Format(@"{0}\bin\\NETFX 4.0 Tools\\gacutil.exe", Path)))//.NET 4.0 GAC
                 {
                     is2010SDkGac40installedPath = Path + @"bin\NETFX 4.0 Tools\gacutil.exe";
                 }
@@ -462,7 +463,7 @@ namespace InstallInfoGenerator
 
                             if (productDisplayName.ToLower().Contains(".net core") && productDisplayName.ToLower().Contains("vs 2015 tooling"))
                             {
-                                if ((int.Parse(ActualVersionnumberdata[1]) > 0) || (int.Parse(ActualVersionnumberdata[0])== 1 && int.Parse(ActualVersionnumberdata[3]) >= 53 || int.Parse(ActualVersionnumberdata[0]) > 1 && int.Parse(ActualVersionnumberdata[1]) >= 0))
+                                if ((int.Parse(ActualVersionnumberdata[1]) > 0) || (int.Parse(ActualVersionnumberdata[0])== 1 && ActualVersionnumberdata.Length > 3 && int.Parse(ActualVersionnumberdata[3]) >= 53 || int.Parse(ActualVersionnumberdata[0]) > 1 && int.Parse(ActualVersionnumberdata[1]) >= 0))
                                 {
                                     installedVersionASPNETCore2015RC2orHigher = productDisplayName + " " + versionNumber;
                                     break;
@@ -1146,6 +1147,8 @@ namespace InstallInfoGenerator
 
                 process.Start();
                 result = process.StandardOutput.ReadToEnd().Replace(System.Environment.NewLine, "");
+                process.WaitForExit();
+                process.Dispose();
 
             }
             catch (Exception ex)
