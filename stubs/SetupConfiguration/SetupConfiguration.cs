@@ -14,9 +14,6 @@ namespace Microsoft.VisualStudio.Setup.Configuration
     {
         None = 0,
         Local = 1,
-        Registered = 2,
-        NoRebootRequired = 4,
-        NoErrors = 8,
         Complete = uint.MaxValue
     }
 
@@ -121,7 +118,7 @@ namespace Microsoft.VisualStudio.Setup.Configuration
         // An instance that isn't complete is on the machine, but needs a reboot or has errors
         public InstanceState GetState()
         {
-            return element.GetAttribute("Complete").Equals("true", StringComparison.OrdinalIgnoreCase) ? InstanceState.Complete : InstanceState.Local | InstanceState.Registered;
+            return element.GetAttribute("Complete").Equals("true", StringComparison.OrdinalIgnoreCase) ? InstanceState.Complete : InstanceState.Local;
         }
 
         public ISetupPackageReference[] GetPackages()
