@@ -47,6 +47,7 @@ namespace InstallInfoGenerator
                         {
                             NodeDisplayName = (string)sk1.GetValue("DisplayName");
                             NodeDisplayVersion = (string)sk1.GetValue("DisplayVersion");
+                            sk1.Close();
                             if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
                             {
                                 string[] nodeVersions = NodeDisplayVersion.Split('.');
@@ -59,6 +60,7 @@ namespace InstallInfoGenerator
                             }
                         }
                     }
+                    key.Close();
                 }
                 #endregion
                 #region Check for x64 NodeJs
@@ -76,6 +78,7 @@ namespace InstallInfoGenerator
                             {
                                 NodeDisplayName = (string)sk1.GetValue("DisplayName");
                                 NodeDisplayVersion = (string)sk1.GetValue("DisplayVersion");
+                                sk1.Close();
                                 if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
                                 {
                                     string[] nodeVersions = NodeDisplayVersion.Split('.');
@@ -88,6 +91,7 @@ namespace InstallInfoGenerator
                                 }
                             }
                         }
+                        key.Close();
                     }
                 }
                 #endregion
