@@ -1,7 +1,3 @@
-using System.Collections.Generic;
-using System.Resources;
-using System.ServiceProcess;
-
 namespace InstallInfoGenerator
 {
     class ASPMVC

@@ -1,5 +1,4 @@
 using System;
-using System.Dynamic;
 using System.Management;
 using System.IO;
 using System.Diagnostics;

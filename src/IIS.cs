@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.ServiceProcess;
 using System.Text.RegularExpressions;
 
 namespace InstallInfoGenerator

@@ -1,6 +1,3 @@
-using System;
-using System.ServiceProcess;
-
 namespace InstallInfoGenerator
 {
     class IISExpress

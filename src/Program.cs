@@ -1,7 +1,5 @@
 using System;
 using System.Xml;
-using System.Linq;
-using System.Management;
 using System.IO;
 
 namespace InstallInfoGenerator

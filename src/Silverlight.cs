@@ -1,6 +1,4 @@
-using System;
 using Microsoft.Win32;
-using System.Xml.XPath;
 using System.Text.RegularExpressions;
 
 namespace InstallInfoGenerator

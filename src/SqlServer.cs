@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using System.IO;
-using System.Xml.XPath;
 
 namespace InstallInfoGenerator
 {

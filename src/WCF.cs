@@ -1,6 +1,3 @@
-using System.IO;
-using System.ServiceProcess;
-
 namespace InstallInfoGenerator
 {
     class HttpActivation
