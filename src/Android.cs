@@ -160,29 +160,29 @@ namespace InstallInfoGenerator
                 }
                 else
                 {
-                    var tmp = new string[] { Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                    var folders = new string[] { Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
                                            Environment.ExpandEnvironmentVariables("%ProgramW6432%"),
                                            Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86),
                                                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
                                            };
-                    foreach (string folderpath in tmp)
+                    foreach (string folderpath in folders)
                     {
-                        var acb = Path.Combine(folderpath, "Android");
-                        if (Directory.Exists(acb))
+                        var androidFolder = Path.Combine(folderpath, "Android");
+                        if (Directory.Exists(androidFolder))
                         {
-                            string[] src = Directory.GetDirectories(acb, "*sdk*", SearchOption.TopDirectoryOnly);
-                            foreach (string path1 in src)
+                            string[] sdkFolders = Directory.GetDirectories(androidFolder, "*sdk*", SearchOption.TopDirectoryOnly);
+                            foreach (string sdkFolder in sdkFolders)
                             {
-                                if (!Directory.Exists(path1 + "\\platforms"))
+                                if (!Directory.Exists(sdkFolder + "\\platforms"))
                                     continue;
-                                string[] isSDKPlatformsInstalled = Directory.GetDirectories(path1 + "\\platforms", "*", SearchOption.TopDirectoryOnly);
-                                foreach (String src1 in isSDKPlatformsInstalled)
+                                string[] platformFolders = Directory.GetDirectories(sdkFolder + "\\platforms", "*", SearchOption.TopDirectoryOnly);
+                                foreach (String platformFolder in platformFolders)
                                 {
-                                    String platformVersion = Path.GetFileName(src1);
+                                    String platformVersion = Path.GetFileName(platformFolder);
                                     Match match = Regex.Match(platformVersion, @"(\d+)");
                                     if (match.Success)
                                     {
-                                        if (src1 != null)
+                                        if (platformFolder != null)
                                         {
                                             androidSDKDetails.Add(platformVersion);
                                         }
@@ -199,14 +199,14 @@ namespace InstallInfoGenerator
                 }
                 if (!String.IsNullOrEmpty(path))
                 {
-                    String[] src = Directory.GetDirectories(path + "\\platforms", "*", SearchOption.TopDirectoryOnly);
-                    foreach (String src1 in src)
+                    String[] platformFolders = Directory.GetDirectories(path + "\\platforms", "*", SearchOption.TopDirectoryOnly);
+                    foreach (String platformFolder in platformFolders)
                     {
-                        String platformVersion = Path.GetFileName(src1);
+                        String platformVersion = Path.GetFileName(platformFolder);
                         Match match = Regex.Match(platformVersion, @"(\d+)");
                         if (match.Success)
                         {
-                            if (src1 != null)
+                            if (platformFolder != null)
                             {
                                 androidSDKDetails.Add(platformVersion);
                             }

@@ -34,7 +34,7 @@ namespace InstallInfoGenerator
                     if (samplesFolder != null)
                     {
                         samplesFolder = samplesFolder + "Config";
-                        DirectoryInfo newValue = new DirectoryInfo(samplesFolder);
+                        DirectoryInfo configFolder = new DirectoryInfo(samplesFolder);
                         if (!Directory.Exists(samplesFolder))
                         {
                             Directory.CreateDirectory(samplesFolder);
@@ -42,7 +42,7 @@ namespace InstallInfoGenerator
 
                         if (Directory.Exists(samplesFolder) && File.Exists("InstallInfo.xml"))
                         {
-                            File.Copy("InstallInfo.xml", newValue.FullName + "\\" + "InstallInfo.xml", true);
+                            File.Copy("InstallInfo.xml", configFolder.FullName + "\\" + "InstallInfo.xml", true);
                         }
                     }
                     key.Close();

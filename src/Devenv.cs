@@ -90,22 +90,22 @@ namespace InstallInfoGenerator
 
         public void IDE()
         {
-            Devenv1();
+            DevenvInfo();
             XMLParse();
         }
 
-        public void Devenv1()
+        public void DevenvInfo()
         {
             #region VS2017 or later versions
 
             vs2017OrLaterInstalledDetails = GetVS2017OrLaterInstallationDetails();
 
-            List<VS2017OrLaterDetails> vs2022OrLaterInstalledDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd && p.DisplayName.ToLower().Contains("2022")).ToList();
-            List<VS2017OrLaterDetails> vs2019OrLaterInstalledDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd && p.DisplayName.ToLower().Contains("2019")).ToList();
-            List<VS2017OrLaterDetails> vs2017OrLaterInstalledDetailss = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd && p.DisplayName.ToLower().Contains("2017")).ToList();
+            List<VS2017OrLaterDetails> vs2022InstalledDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd && p.DisplayName.ToLower().Contains("2022")).ToList();
+            List<VS2017OrLaterDetails> vs2019InstalledDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd && p.DisplayName.ToLower().Contains("2019")).ToList();
+            List<VS2017OrLaterDetails> vs2017InstalledDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd && p.DisplayName.ToLower().Contains("2017")).ToList();
 
            
-            foreach (VS2017OrLaterDetails vs2017details in vs2017OrLaterInstalledDetailss)
+            foreach (VS2017OrLaterDetails vs2017details in vs2017InstalledDetails)
             {
                 if (!string.IsNullOrEmpty(vs2017details.InstalledPath))
                 {
@@ -114,7 +114,7 @@ namespace InstallInfoGenerator
                 }
             }
 
-            foreach (VS2017OrLaterDetails vs2019details in vs2019OrLaterInstalledDetails)
+            foreach (VS2017OrLaterDetails vs2019details in vs2019InstalledDetails)
             {
                 if (!string.IsNullOrEmpty(vs2019details.InstalledPath))
                 {
@@ -124,7 +124,7 @@ namespace InstallInfoGenerator
                 }
             }
 
-            foreach (VS2017OrLaterDetails vs2022details in vs2022OrLaterInstalledDetails)
+            foreach (VS2017OrLaterDetails vs2022details in vs2022InstalledDetails)
             {
                 if (!string.IsNullOrEmpty(vs2022details.InstalledPath))
                 {
@@ -700,9 +700,9 @@ namespace InstallInfoGenerator
 
                     if (fetched > 0)
                     {
-                        var id = (ISetupInstance2)instances[0];
+                        var instance = (ISetupInstance2)instances[0];
 
-                        var state = id.GetState();
+                        var state = instance.GetState();
                         var isComplete = ((state & InstanceState.Complete) == InstanceState.Complete);
 
                         if (isComplete)
@@ -711,33 +711,33 @@ namespace InstallInfoGenerator
                             {
                                 VS2017OrLaterDetails vs2017Details = new VS2017OrLaterDetails();
 
-                                if (!string.IsNullOrEmpty(id.GetInstanceId()))
+                                if (!string.IsNullOrEmpty(instance.GetInstanceId()))
                                 {
-                                    vs2017Details.InstanceId = id.GetInstanceId();
+                                    vs2017Details.InstanceId = instance.GetInstanceId();
                                 }
-                                if (!string.IsNullOrEmpty(id.GetInstallationPath()))
+                                if (!string.IsNullOrEmpty(instance.GetInstallationPath()))
                                 {
-                                    if (!string.IsNullOrEmpty(id.GetProductPath()))
+                                    if (!string.IsNullOrEmpty(instance.GetProductPath()))
                                     {
-                                        vs2017Details.InstalledPath = Path.Combine(id.GetInstallationPath(), id.GetProductPath());
+                                        vs2017Details.InstalledPath = Path.Combine(instance.GetInstallationPath(), instance.GetProductPath());
                                     }
                                     else
                                     {
-                                        vs2017Details.InstalledPath = id.GetInstallationPath();
+                                        vs2017Details.InstalledPath = instance.GetInstallationPath();
                                     }
                                 }
-                                if (!string.IsNullOrEmpty(id.GetDisplayName(0)))
+                                if (!string.IsNullOrEmpty(instance.GetDisplayName(0)))
                                 {
-                                    vs2017Details.DisplayName = id.GetDisplayName(0);
+                                    vs2017Details.DisplayName = instance.GetDisplayName(0);
                                 }
 
                                 vs2017version = GetVisualStudioAboutVersion(vs2017Details.InstalledPath);
 
                                 if (string.IsNullOrEmpty(vs2017version))
                                 {
-                                    if (!string.IsNullOrEmpty(id.GetInstallationVersion()))
+                                    if (!string.IsNullOrEmpty(instance.GetInstallationVersion()))
                                     {
-                                        vs2017Details.UpdateVersion = id.GetInstallationVersion();
+                                        vs2017Details.UpdateVersion = instance.GetInstallationVersion();
                                     }
                                 }
                                 else
@@ -745,9 +745,9 @@ namespace InstallInfoGenerator
                                     vs2017Details.UpdateVersion = vs2017version;
                                 }
 
-                                if (!string.IsNullOrEmpty(id.GetProductPath()))
+                                if (!string.IsNullOrEmpty(instance.GetProductPath()))
                                 {
-                                    if (id.GetProductPath().ToLower().Contains("devenv.exe"))
+                                    if (instance.GetProductPath().ToLower().Contains("devenv.exe"))
                                     {
                                         vs2017Details.devEnvProd = true;
                                     }
@@ -796,15 +796,15 @@ namespace InstallInfoGenerator
             }
         }
 
-        public static string GetVisualStudioAboutVersion(string devenPath)
+        public static string GetVisualStudioAboutVersion(string devenvPath)
         {
             string version = string.Empty;
             try
             {
-                if (File.Exists(devenPath))
+                if (File.Exists(devenvPath))
                 {
-                    devenPath = Path.GetDirectoryName(devenPath);
-                    string isolationFilePath = devenPath + "\\devenv.isolation.ini";
+                    devenvPath = Path.GetDirectoryName(devenvPath);
+                    string isolationFilePath = devenvPath + "\\devenv.isolation.ini";
                     if (File.Exists(isolationFilePath))
                     {
                         using (StreamReader sr = new StreamReader(isolationFilePath))
@@ -845,16 +845,16 @@ namespace InstallInfoGenerator
 
             #region for VS2017 or later versions
 
-            List<VS2017OrLaterDetails> vs2017OrLaterInstalledDetails1 = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd == true).ToList();
-            if (vs2017OrLaterInstalledDetails1.Count > 0)
+            List<VS2017OrLaterDetails> devEnvProdDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd == true).ToList();
+            if (devEnvProdDetails.Count > 0)
             {
-                XMLParseVS2017OrLaterInstalled(vs2017OrLaterInstalledDetails1, "DevEnvProd");
+                XMLParseVS2017OrLaterInstalled(devEnvProdDetails, "DevEnvProd");
             }
 
-            List<VS2017OrLaterDetails> vs2017OrLaterInstalledDetails2 = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd == false).ToList();
-            if (vs2017OrLaterInstalledDetails2.Count > 0)
+            List<VS2017OrLaterDetails> nonDevEnvProdDetails = vs2017OrLaterInstalledDetails.Where(p => p.devEnvProd == false).ToList();
+            if (nonDevEnvProdDetails.Count > 0)
             {
-                XMLParseVS2017OrLaterInstalled(vs2017OrLaterInstalledDetails2, "NonDevEnvProd");
+                XMLParseVS2017OrLaterInstalled(nonDevEnvProdDetails, "NonDevEnvProd");
             }
             #endregion
 

@@ -17,7 +17,7 @@ namespace InstallInfoGenerator
         RegistryKey key;
         RegistryKey versionKey;
         string path;
-        string verionsInstalled;
+        string versionInstalled;
         private String CurrentVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         public static bool IsException = false;
         string isstudioLocation = string.Empty;
@@ -174,7 +174,7 @@ namespace InstallInfoGenerator
                         if (!isDigitalSignedSetup && version.Equals(CurrentVersion))
                         {
                             if (isRunAnotherPlatformInstallInfoGenerator && !isLesserthanSixteenVolumeTwo)
-                                CallotherPlatformsInstallInfo(platformName, installedPlatform);
+                                CallOtherPlatformsInstallInfo(platformName, installedPlatform);
                         }
                         versionKey.Close();
                     }
@@ -247,17 +247,17 @@ namespace InstallInfoGenerator
                     {
                         XmlNodeReader nodeReader = new XmlNodeReader(xn1);
                         nodeReader.Read();
-                        verionsInstalled = nodeReader.GetAttribute("Version");
+                        versionInstalled = nodeReader.GetAttribute("Version");
                         nodeReader.Close();
                         //The entry of this version takes the path
-                        if (verionsInstalled == version)
+                        if (versionInstalled == version)
                         {
                             siblingNode = xn1;
                             break;
                         }
                     }
                 }
-                if (verionsInstalled != version)
+                if (versionInstalled != version)
                 {
                     xmlelement = xmlDoc.CreateElement(studioElement);
                     xmlelement.SetAttribute(studioAttribute, version);
@@ -336,9 +336,9 @@ namespace InstallInfoGenerator
                     {
                         XmlNodeReader nodeReader = new XmlNodeReader(xn1);
                         nodeReader.Read();
-                        verionsInstalled = nodeReader.GetAttribute("Version");
+                        versionInstalled = nodeReader.GetAttribute("Version");
                         nodeReader.Close();
-                        if (verionsInstalled == version)
+                        if (versionInstalled == version)
                         {
                             xn1.SelectSingleNode(PathType).InnerText = path;
                             isnewnode = false;
@@ -421,7 +421,7 @@ namespace InstallInfoGenerator
                 }
             }
         }
-        public void CallotherPlatformsInstallInfo(string platformName, string installedPlatformList)
+        public void CallOtherPlatformsInstallInfo(string platformName, string installedPlatformList)
         {
             try
             {
@@ -479,14 +479,14 @@ namespace InstallInfoGenerator
         #region Fields
         string studioLocation = "SOFTWARE\\Syncfusion\\Essential Suite\\InstalledVersions\\Keys";
         RegistryKey key;
-        string verionsInstalled;
+        string versionInstalled;
         private String CurrentVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         #endregion
         #region Methods
         /// <summary>
         /// To get license keys.
         /// </summary>
-        public void InsatllLocation()
+        public void LicenseKeys()
         {
             key = Registry.LocalMachine.OpenSubKey(studioLocation);
             if (key != null)
@@ -563,9 +563,9 @@ namespace InstallInfoGenerator
                 {
                     XmlNodeReader nodeReader = new XmlNodeReader(xn);
                     nodeReader.Read();
-                    verionsInstalled = nodeReader.GetAttribute("Version");
+                    versionInstalled = nodeReader.GetAttribute("Version");
                     nodeReader.Close();
-                    if (verionsInstalled.Contains(version))
+                    if (versionInstalled.Contains(version))
                     {
                         newElement = xmlDoc.CreateElement("Key");
                         newElement.InnerText = key;

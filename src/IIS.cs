@@ -12,11 +12,11 @@ namespace InstallInfoGenerator
     {
         Microsoft.Win32.RegistryKey key;
 
-        string Version, Version1;
+        string Version, VersionNumber;
         string isiis51installed, isiis60installed, isiis70installed, isiis75installed, isiis80installed, isiis85installed;
         string PortNo = string.Empty;
 
-        public void IIS1()
+        public void GetIIS()
         {
             IISInfo();
             XMLParse();
@@ -30,32 +30,32 @@ namespace InstallInfoGenerator
                 string Path = (string)key.GetValue("InstallPath");
                 if (!string.IsNullOrEmpty(Version))
                 {
-                    Version1 = Regex.Replace(Version, "[a-zA-Z ]", "");
-                    if (Version1.Equals("8.5"))
+                    VersionNumber = Regex.Replace(Version, "[a-zA-Z ]", "");
+                    if (VersionNumber.Equals("8.5"))
                     {
                         isiis85installed = Path;
                     }
-                    if (Version1.Equals("8.0"))
+                    if (VersionNumber.Equals("8.0"))
                     {
                         isiis80installed = Path;
                     }
-                    else if (Version1.Equals("7.5"))
+                    else if (VersionNumber.Equals("7.5"))
                     {
                         isiis75installed = Path;
                     }
-                    else if (Version1.Equals("7.0"))
+                    else if (VersionNumber.Equals("7.0"))
                     {
                         isiis70installed = Path;
                     }
-                    else if (Version1.Equals("6.0"))
+                    else if (VersionNumber.Equals("6.0"))
                     {
                         isiis60installed = Path;
                     }
-                    else if (Version1.Equals("5.1"))
+                    else if (VersionNumber.Equals("5.1"))
                     {
                         isiis51installed = Path;
                     }
-                    if (Version1.Equals("7.5") || Version1.Equals("7.0") || Version1.Equals("8.0") || Version1.Equals("8.5"))
+                    if (VersionNumber.Equals("7.5") || VersionNumber.Equals("7.0") || VersionNumber.Equals("8.0") || VersionNumber.Equals("8.5"))
                     {
                         bool isAssemblyFound = false;
                         try

@@ -4,11 +4,11 @@ namespace InstallInfoGenerator
     {
         Microsoft.Win32.RegistryKey key;
         string Version1;
-        Microsoft.Win32.RegistryKey temppath;
+        Microsoft.Win32.RegistryKey versionKey;
         string[] iisversion;
         string isiisexp70installed, isiisexp75installed, isiisexp80installed, isiisexp100installed;
         string PortNo = string.Empty;
-        public void IISExpress1()
+        public void GetIISExpress()
         {
             IISExpressInfo();
             XMLParse();
@@ -21,8 +21,8 @@ namespace InstallInfoGenerator
                 iisversion = key.GetSubKeyNames();
                 foreach (string s in iisversion)
                 {
-                    temppath = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\IISExpress\" + s);
-                    string path = (string)temppath.GetValue("InstallPath");
+                    versionKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\IISExpress\" + s);
+                    string path = (string)versionKey.GetValue("InstallPath");
                     if (!string.IsNullOrEmpty(path))
                     {
                         if (s.Equals("7.0"))
@@ -42,7 +42,7 @@ namespace InstallInfoGenerator
                             isiisexp100installed = path;
                         }
                     }
-                    temppath.Close();
+                    versionKey.Close();
                 }
                 key.Close();
             }

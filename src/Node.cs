@@ -11,7 +11,7 @@ namespace InstallInfoGenerator
         /// <summary>
         /// isNodeJsInstalled
         /// </summary>
-        public string isNodeJs8orHigherInstalled = string.Empty;
+        public string isNodeJsInstalledVersion = string.Empty;
 
         /// <summary>
         /// NodeJsInstalled
@@ -30,27 +30,27 @@ namespace InstallInfoGenerator
             try
             {
                 #region Check for x86 NodeJs
-                Microsoft.Win32.RegistryKey key, sk1;
+                Microsoft.Win32.RegistryKey key, productKey;
                 string NodeDisplayName = string.Empty, NodeDisplayVersion = string.Empty;
-                string subkey1 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
-                key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subkey1);
+                string registrylocationUninstall = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
+                key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registrylocationUninstall);
                 bool isNodeInstalled = false;
                 if (key != null)
                 {
                     foreach (string skName in key.GetSubKeyNames())
                     {
-                        sk1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subkey1 + "\\" + skName);
-                        if (sk1 != null)
+                        productKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registrylocationUninstall + "\\" + skName);
+                        if (productKey != null)
                         {
-                            NodeDisplayName = (string)sk1.GetValue("DisplayName");
-                            NodeDisplayVersion = (string)sk1.GetValue("DisplayVersion");
-                            sk1.Close();
+                            NodeDisplayName = (string)productKey.GetValue("DisplayName");
+                            NodeDisplayVersion = (string)productKey.GetValue("DisplayVersion");
+                            productKey.Close();
                             if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
                             {
                                 string[] nodeVersions = NodeDisplayVersion.Split('.');
                                 if (NodeDisplayName.ToLower().Contains("node.js"))
                                 {
-                                    isNodeJs8orHigherInstalled = NodeDisplayVersion;
+                                    isNodeJsInstalledVersion = NodeDisplayVersion;
                                     isNodeInstalled = true;
                                     break;
                                 }
@@ -63,25 +63,25 @@ namespace InstallInfoGenerator
                 #region Check for x64 NodeJs
                 if (!isNodeInstalled)
                 {
-                    subkey1 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+                    registrylocationUninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
                     var key64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-                    key = key64.OpenSubKey(subkey1);
+                    key = key64.OpenSubKey(registrylocationUninstall);
                     if (key != null)
                     {
                         foreach (string skName in key.GetSubKeyNames())
                         {
-                            sk1 = key64.OpenSubKey(subkey1 + "\\" + skName);
-                            if (sk1 != null)
+                            productKey = key64.OpenSubKey(registrylocationUninstall + "\\" + skName);
+                            if (productKey != null)
                             {
-                                NodeDisplayName = (string)sk1.GetValue("DisplayName");
-                                NodeDisplayVersion = (string)sk1.GetValue("DisplayVersion");
-                                sk1.Close();
+                                NodeDisplayName = (string)productKey.GetValue("DisplayName");
+                                NodeDisplayVersion = (string)productKey.GetValue("DisplayVersion");
+                                productKey.Close();
                                 if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
                                 {
                                     string[] nodeVersions = NodeDisplayVersion.Split('.');
                                     if (NodeDisplayName.ToLower().Contains("node.js"))
                                     {
-                                        isNodeJs8orHigherInstalled = NodeDisplayVersion;
+                                        isNodeJsInstalledVersion = NodeDisplayVersion;
                                         isNodeInstalled = true;
                                         break;
                                     }
@@ -93,7 +93,7 @@ namespace InstallInfoGenerator
                 }
                 #endregion
                 #region By Command Prompt
-                if (string.IsNullOrEmpty(isNodeJs8orHigherInstalled))
+                if (string.IsNullOrEmpty(isNodeJsInstalledVersion))
                 {
                     string output = GetNodeJsDetailsUsingCommandPrompt();
                     if (!string.IsNullOrEmpty(output))
@@ -101,7 +101,7 @@ namespace InstallInfoGenerator
                         string[] nodeVersions = output.Replace("v", "").Trim().Split('.');
                         if (nodeVersions.Length > 0)
                         {
-                            isNodeJs8orHigherInstalled = output.Replace("v", "").Trim();
+                            isNodeJsInstalledVersion = output.Replace("v", "").Trim();
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace InstallInfoGenerator
         public void XMLParse()
         {
             string category = "NodeJs";
-            new XMLParser().XMLParses(category, "", isNodeJs8orHigherInstalled);
+            new XMLParser().XMLParses(category, "", isNodeJsInstalledVersion);
         }
     }
 }

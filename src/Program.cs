@@ -28,7 +28,7 @@ namespace InstallInfoGenerator
                 //Read the current installed .NET Framework from the InstallInfo.xml                
                 CurrentFrameworkRead();
                 // Replace the Template XML with InstallInfo.xml
-                bool res = RepalceInstallInfoXMLFile();
+                bool res = ReplaceInstallInfoXMLFile();
                 //Templare XML exists
                 if (res)
                 {
@@ -74,12 +74,12 @@ namespace InstallInfoGenerator
                     //Instance of IIS
                     IIS obj_iis = new IIS();
                     //Update the Installed IIS Information to XML
-                    obj_iis.IIS1();
+                    obj_iis.GetIIS();
 
                     //Instance of IIS Express
                     IISExpress obj_IISexpress = new IISExpress();
                     //Update the Installed IIS Express Information to XML
-                    obj_IISexpress.IISExpress1();
+                    obj_IISexpress.GetIISExpress();
 
                     //Instance of IIS server
                     ASPServer aSPServer = new ASPServer();
@@ -107,9 +107,9 @@ namespace InstallInfoGenerator
                     os.OSInformation();
 
                     //Instance of antivirus
-                    CheckAntiVirus checkAnit = new CheckAntiVirus();
+                    CheckAntiVirus checkAntiVirus = new CheckAntiVirus();
                     //Read all installed the Anit-Virus Information and Update the Information to XML
-                    checkAnit.AntiVirusInformation();
+                    checkAntiVirus.AntiVirusInformation();
 
                     //Instance of SQL Sever
                     SQLServer objsqlserver = new SQLServer();
@@ -135,8 +135,8 @@ namespace InstallInfoGenerator
 
                     //Instance of EssentialStudio keys
                     EssentialStudioKeys objkeys = new EssentialStudioKeys();
-                    //Update the Essential Studio installed Locations
-                    objkeys.InsatllLocation();
+                    //Update the Essential Studio license keys
+                    objkeys.LicenseKeys();
 
                     //Instance of MSI excutable
                     MSIExec obj_MSIEXEC = new MSIExec();
@@ -152,7 +152,7 @@ namespace InstallInfoGenerator
                     CopyInstallInfoXML copyInstall = new CopyInstallInfoXML();
 
                     //Write/Update the Framework Information to XML
-                    CurrentFrameworkWrirte();
+                    CurrentFrameworkWrite();
 
 
                 }
@@ -205,7 +205,7 @@ namespace InstallInfoGenerator
         }
 
         //Write/Update current framework verion in the XML
-        static void CurrentFrameworkWrirte()
+        static void CurrentFrameworkWrite()
         {
 
             try
@@ -279,7 +279,7 @@ namespace InstallInfoGenerator
         }
 
         //Replace the InstallInfoTemplate for new process
-        static bool RepalceInstallInfoXMLFile()
+        static bool ReplaceInstallInfoXMLFile()
         {
             //Check the xml 
             bool Flag = false;

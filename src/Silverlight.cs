@@ -7,17 +7,17 @@ namespace InstallInfoGenerator
     {
         RegistryKey key;
         string Version = null;
-        string Version1 = null;
+        string MajorMinorVersion = null;
         string isSilverlight30installedPath;
         string isSilverlight40installedPath;
         string isSilverlight50installedPath;
         public void silverlights()
         {
-            _Silverlight();
+            SilverlightInfo();
             XMLParse();
         }
 
-        public void _Silverlight()
+        public void SilverlightInfo()
         {
             key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Silverlight");
             if (key != null)
@@ -25,21 +25,21 @@ namespace InstallInfoGenerator
                 Version = (string)key.GetValue("Version");
                 if (!string.IsNullOrEmpty(Version))
                 {
-                    Version1 = Regex.Match(Version, @"...").Value;
-                    if (!string.IsNullOrEmpty(Version1))
+                    MajorMinorVersion = Regex.Match(Version, @"...").Value;
+                    if (!string.IsNullOrEmpty(MajorMinorVersion))
                     {
 
-                        if (Version1.Equals("5.0"))
+                        if (MajorMinorVersion.Equals("5.0"))
                         {
                             isSilverlight50installedPath = Version;
                             
                         }
-                        else if (Version1.Equals("4.0"))
+                        else if (MajorMinorVersion.Equals("4.0"))
                         {
                             isSilverlight40installedPath = Version;
                             
                         }
-                        else if (Version1.Equals("3.0"))
+                        else if (MajorMinorVersion.Equals("3.0"))
                         {
                             isSilverlight30installedPath = Version;
                            

@@ -12,9 +12,9 @@ namespace InstallInfoGenerator
         public string isSQL2008installedPath;
         public string isSQL2012installedPath;
         public string isSQL2017installedPath;
-        public string isSQL31CEinsatlledpath;
-        public string isSQL35CEinsatlledpath;
-        public string isSQL40CEinsatlledpath;
+        public string isSQL31CEinstalledPath;
+        public string isSQL35CEinstalledPath;
+        public string isSQL40CEinstalledPath;
         public static bool IsException = false;
         string Path = null;
 
@@ -169,7 +169,7 @@ namespace InstallInfoGenerator
                     Path = key.GetValue("InstallDir") as String;
                     if (!string.IsNullOrEmpty(Path))
                     {
-                        isSQL40CEinsatlledpath = Path;
+                        isSQL40CEinstalledPath = Path;
                     }
                 }
             }
@@ -201,7 +201,7 @@ namespace InstallInfoGenerator
                     Path = key.GetValue("InstallDir") as String;
                     if (!string.IsNullOrEmpty(Path))
                     {
-                        isSQL35CEinsatlledpath = Path;
+                        isSQL35CEinstalledPath = Path;
                     }
                 }
             }
@@ -233,7 +233,7 @@ namespace InstallInfoGenerator
                     Path = key.GetValue("InstallDir") as String;
                     if (!string.IsNullOrEmpty(Path))
                     {
-                        isSQL31CEinsatlledpath = Path;
+                        isSQL31CEinstalledPath = Path;
                     }
                 }
             }
@@ -264,9 +264,9 @@ namespace InstallInfoGenerator
             new XMLParser().XMLParses(folderName, "SQLServer2012", isSQL2012installedPath);
             new XMLParser().XMLParses(folderName, "SQLServer2008", isSQL2008installedPath);
             new XMLParser().XMLParses(folderName, "SQLServer2005", isSQL2005installedPath);
-            new XMLParser().XMLParses(folderName, "SQLServer40", isSQL40CEinsatlledpath);
-            new XMLParser().XMLParses(folderName, "SQLServer35", isSQL35CEinsatlledpath);
-            new XMLParser().XMLParses(folderName, "SQLServer31", isSQL31CEinsatlledpath);
+            new XMLParser().XMLParses(folderName, "SQLServer40", isSQL40CEinstalledPath);
+            new XMLParser().XMLParses(folderName, "SQLServer35", isSQL35CEinstalledPath);
+            new XMLParser().XMLParses(folderName, "SQLServer31", isSQL31CEinstalledPath);
 
         }
 

@@ -7,11 +7,11 @@ namespace InstallInfoGenerator
         string Path = "";
         public void HttpActive()
         {
-            HttpActivation1();
+            HttpActivationInfo();
             XMLParse();
         }
 
-        public void HttpActivation1()
+        public void HttpActivationInfo()
         {
             key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v3.0\Setup\Windows Communication Foundation");
             if (key != null)
