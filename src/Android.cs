@@ -9,7 +9,6 @@ namespace InstallInfoGenerator
     class Android
     {
         private string path;
-        private string[] jdkPath;
         public string isJDKInstalledPath;
         public string jdkinstalledVersion;
         private List<string> androidSDKDetails = new List<string>();
@@ -90,11 +89,11 @@ namespace InstallInfoGenerator
                         {
                             jdkinstalledVersion = key.GetValue("CurrentVersion") as string;
                             RegistryKey subkey1 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                            subkey1 = subkey1.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion + "");
+                            subkey1 = subkey1.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion);
                             if (subkey1 == null)
                             {
                                 subkey1 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                                subkey1 = subkey1.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion + "");
+                                subkey1 = subkey1.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion);
                             }
                             if (subkey1 != null)
                             {
@@ -104,11 +103,11 @@ namespace InstallInfoGenerator
                             {
                                 jdkinstalledVersion = "1.8";
                                 RegistryKey subkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                                subkey = subkey.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion + "");
+                                subkey = subkey.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion);
                                 if (subkey == null)
                                 {
                                     subkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                                    subkey = subkey.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion + "");
+                                    subkey = subkey.OpenSubKey("SOFTWARE\\JavaSoft\\Java Development Kit\\" + jdkinstalledVersion);
                                 }
                                 if (subkey != null)
                                 {

@@ -62,7 +62,7 @@ namespace InstallInfoGenerator
                                 AntiVirusProduct = oReturn["displayName"].ToString();
                                 path = oReturn["pathToSignedProductExe"].ToString();
                                 AntiVirusVersion = GetAntiVirusVersion(path);
-                                AntiVirusProduct = AntiVirusProduct + " " + AntiVirusVersion; ;
+                                AntiVirusProduct = AntiVirusProduct + " " + AntiVirusVersion;
                             }
                         }
                     }

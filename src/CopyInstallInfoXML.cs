@@ -7,8 +7,6 @@ namespace InstallInfoGenerator
 {
     public class CopyInstallInfoXML
     {
-        private string path;
-        private string version;
         private string samplesFolder;
         public string MSBuildinstalledPath;
 
@@ -27,7 +25,7 @@ namespace InstallInfoGenerator
                 RegistryKey key;
                 string[] versionnumber = Assembly.GetExecutingAssembly().GetName().Version.ToString().Split('.');
                 string version = versionnumber[0] + "." + versionnumber[1][0] + "." + versionnumber[2] + "." + versionnumber[3];
-                key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Syncfusion\\Essential Suite\\SamplesFolder" + "\\" + version + "");
+                key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Syncfusion\\Essential Suite\\SamplesFolder" + "\\" + version);
                 if (key != null)
                 {
                     samplesFolder = (string)key.GetValue(Program.currentPlatform);

@@ -534,8 +534,8 @@ namespace InstallInfoGenerator
                     {
                         if (name != null)
                         {
-                            packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
-                            packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
+                            packageName = (string)key.OpenSubKey(name).GetValue("PackageName");
+                            packageVersion = (string)key.OpenSubKey(name).GetValue("PackageVersion");
 
                             string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
@@ -583,8 +583,8 @@ namespace InstallInfoGenerator
                     {
                         if (name != null)
                         {
-                            packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
-                            packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
+                            packageName = (string)key.OpenSubKey(name).GetValue("PackageName");
+                            packageVersion = (string)key.OpenSubKey(name).GetValue("PackageVersion");
 
                             string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
@@ -627,8 +627,8 @@ namespace InstallInfoGenerator
                     {
                         if (name != null)
                         {
-                            packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
-                            packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
+                            packageName = (string)key.OpenSubKey(name).GetValue("PackageName");
+                            packageVersion = (string)key.OpenSubKey(name).GetValue("PackageVersion");
 
                             string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
@@ -656,8 +656,8 @@ namespace InstallInfoGenerator
                     {
                         if (name != null)
                         {
-                            packageName = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageName");
-                            packageVersion = (string)key.OpenSubKey(String.Format(@"{0}", name)).GetValue("PackageVersion");
+                            packageName = (string)key.OpenSubKey(name).GetValue("PackageName");
+                            packageVersion = (string)key.OpenSubKey(name).GetValue("PackageVersion");
 
                             string[] PackageVersionParts = (packageVersion ?? "").Split('.').Where(part => int.TryParse(part, out _)).ToArray();
                             foreach (string part in PackageVersionParts)
@@ -689,7 +689,6 @@ namespace InstallInfoGenerator
                 var query2 = (ISetupConfiguration2)query;
 
                 var e = query2.EnumAllInstances();
-                var helper = (ISetupHelper)query;
 
                 var fetched = 0;
                 var instances = new ISetupInstance[1];

@@ -9,7 +9,6 @@ namespace InstallInfoGenerator
         #region Fields
         string path;
         string version;
-        string servicePack;
         string isFramework451installedPath;
         RegistryKey key;
         public string framework20installedVersion;

@@ -3,7 +3,6 @@ namespace InstallInfoGenerator
     class IISExpress
     {
         Microsoft.Win32.RegistryKey key;
-        string Version1;
         Microsoft.Win32.RegistryKey versionKey;
         string[] iisversion;
         string isiisexp70installed, isiisexp75installed, isiisexp80installed, isiisexp100installed;

@@ -47,7 +47,6 @@ namespace InstallInfoGenerator
                             productKey.Close();
                             if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
                             {
-                                string[] nodeVersions = NodeDisplayVersion.Split('.');
                                 if (NodeDisplayName.ToLower().Contains("node.js"))
                                 {
                                     isNodeJsInstalledVersion = NodeDisplayVersion;
@@ -78,7 +77,6 @@ namespace InstallInfoGenerator
                                 productKey.Close();
                                 if (!string.IsNullOrEmpty(NodeDisplayName) && !string.IsNullOrEmpty(NodeDisplayVersion))
                                 {
-                                    string[] nodeVersions = NodeDisplayVersion.Split('.');
                                     if (NodeDisplayName.ToLower().Contains("node.js"))
                                     {
                                         isNodeJsInstalledVersion = NodeDisplayVersion;

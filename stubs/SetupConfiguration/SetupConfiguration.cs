@@ -26,10 +26,6 @@ namespace Microsoft.VisualStudio.Setup.Configuration
         IEnumSetupInstances EnumAllInstances();
     }
 
-    public interface ISetupHelper
-    {
-    }
-
     public interface IEnumSetupInstances
     {
         void Next(int celt, ISetupInstance[] rgelt, out int pceltFetched);
@@ -58,7 +54,7 @@ namespace Microsoft.VisualStudio.Setup.Configuration
     /// <summary>
     /// The query: reads the store each time the instances are enumerated
     /// </summary>
-    public class SetupConfiguration : ISetupConfiguration2, ISetupHelper
+    public class SetupConfiguration : ISetupConfiguration2
     {
         public IEnumSetupInstances EnumAllInstances()
         {
